@@ -354,30 +354,30 @@ namespace fittoleranceansi
 
 		void CalculateFit()
 		{
-			double dResult_1 = Re.fHLD - Re.fSUD;
-			double dResult_2 = Re.fHUD - Re.fSLD;
+			double dMinClearance = Re.fHLD - Re.fSUD;
+			double dMaxClearance = Re.fHUD - Re.fSLD;
 
-			switch (Math.Sign(dResult_1) + Math.Sign(dResult_2))
+			switch (Math.Sign(dMinClearance) + Math.Sign(dMaxClearance))
 			{
 				case 1:
 				case 2:
 					laFitType.Text = "Clearance Fit";
 					laExtremum1stTag.Text = "Maximum Clearance";
 					laExtremum2ndTag.Text = "Minimum Clearance";
-					laExtremum1st.Text = ((float)dResult_2).ToString();
-					laExtremum2nd.Text = ((float)dResult_1).ToString();
-					Re.fUpperFitVal = (float)dResult_2;
-					Re.fLowerFitVal = (float)dResult_1;
+					laExtremum1st.Text = ((float)dMaxClearance).ToString();
+					laExtremum2nd.Text = ((float)dMinClearance).ToString();
+					Re.fUpperFitVal = (float)dMaxClearance;
+					Re.fLowerFitVal = (float)dMinClearance;
 					Re.iFitType = 1;
 					break;
 				case 0:
 					laFitType.Text = "Transition Fit";
 					laExtremum1stTag.Text = "Maximum Interference";
 					laExtremum2ndTag.Text = "Maximum Clearance";
-					laExtremum1st.Text = ((float)Math.Abs(dResult_1)).ToString();
-					laExtremum2nd.Text = ((float)dResult_2).ToString();
-					Re.fUpperFitVal = (float)Math.Abs(dResult_1);
-					Re.fLowerFitVal = (float)dResult_2;
+					laExtremum1st.Text = ((float)Math.Abs(dMinClearance)).ToString();
+					laExtremum2nd.Text = ((float)dMaxClearance).ToString();
+					Re.fUpperFitVal = (float)Math.Abs(dMinClearance);
+					Re.fLowerFitVal = (float)dMaxClearance;
 					Re.iFitType = 2;
 					break;
 				case -1:
@@ -385,10 +385,10 @@ namespace fittoleranceansi
 					laFitType.Text = "Interference Fit";
 					laExtremum1stTag.Text = "Maximum Interference";
 					laExtremum2ndTag.Text = "Minimum Interference";
-					laExtremum1st.Text = ((float)Math.Abs(dResult_1)).ToString();
-					laExtremum2nd.Text = ((float)Math.Abs(dResult_2)).ToString();
-					Re.fUpperFitVal = (float)Math.Abs(dResult_1);
-					Re.fLowerFitVal = (float)Math.Abs(dResult_2);
+					laExtremum1st.Text = ((float)Math.Abs(dMinClearance)).ToString();
+					laExtremum2nd.Text = ((float)Math.Abs(dMaxClearance)).ToString();
+					Re.fUpperFitVal = (float)Math.Abs(dMinClearance);
+					Re.fLowerFitVal = (float)Math.Abs(dMaxClearance);
 					Re.iFitType = 3;
 					break;
 			}

@@ -154,8 +154,7 @@ namespace fittoleranceansi
 				Color = SKColors.Black,
 				Style = SKPaintStyle.Fill,
 			};
-			SKTypeface sktypeGeo = SKTypeface.FromFamilyName("Arial");
-			paintText.Typeface = sktypeGeo;
+			paintText.Typeface = SKTypeface.FromFamilyName("Arial");
 
 			// event listener
 			enNomSize.TextChanged += enNomSize_TextChanged;
@@ -400,8 +399,7 @@ namespace fittoleranceansi
 			DisplayInfo info = DeviceDisplay.MainDisplayInfo;
 			double dCanvasViewRequestWidth = Math.Min(info.Width / info.Density, 550);
 			double dCanvasViewRequestHeight = dCanvasViewRequestWidth/6*5;
-			double dCanvasViewRequestMinHei;
-			dCanvasViewRequestMinHei = 11;
+			double dCanvasViewRequestMinHei = 11;
 
 			if (!bCalcOK)
 			{
@@ -497,7 +495,6 @@ namespace fittoleranceansi
 				fHeight = 0.5f * fHei - 0.4f * fHei * Re.fUpperFitVal / fmax;
 			rect = new SKRect(fui*70, fHeight, fui*70 + fGAP, fHeight + fGAPsizeCurr);  // gap
 			canvas.DrawRect(rect, paintCrimsonSt);  // gap
-			rect = new SKRect(fui*70, fHeight, fui*70 + fGAP, fHeight + fGAPsizeCurr);  // gap
 			canvas.DrawRect(rect, paintCrimsonHa);  // gap
 			canvas.DrawLine(fui*70, fHeight + fGAPsizeCurr / 2, fui*80, fHeight + fGAPsizeCurr / 2, paintCrimsonSt);  // gap meashure pole
 

@@ -40,7 +40,7 @@ namespace fittoleranceansi
 			{
 				Thickness padding = new Thickness(0, 20, 0, 0);
 				string[] sImageFile = new[] { "icon_about_50@2x.png", "icon_calculator_50@2x.png", "icon_definitions_50@2x.png", "icon_supplements_50@2x.png", "icon_references_50@2x.png" };
-				for (int i = 0; i < 5; i++) {
+				for (int i = 0; i < sImageFile.Length; i++) {
 					this.Children[i].Padding = padding;
 					this.Children[i].IconImageSource = sImageFile[i];
 				}
